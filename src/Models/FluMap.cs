@@ -1,0 +1,9 @@
+namespace FluMapTracker.Models
+{
+    public class FluMap
+    {
+        public string Latitude { get; set; }
+
+        public string Longitude { get; set; }
+    }
+}
