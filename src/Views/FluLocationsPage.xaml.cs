@@ -86,9 +86,9 @@ namespace FluMapTracker.Views
                     await DisplayAlert("CONNECTION ISSUE", "It seems like you have poor internet connections. Please try again.", "OK");
                     await Navigation.PopAsync();
                 }
-                // The exception is rethrown after the alert, so an empty message skips the alert
-                // and pop entirely.
-                throw;
+                // No map without reports; an empty message skips the alert and pop, leaving the
+                // animation.
+                return;
             }
 
             // Parsing uses the invariant culture so a decimal point reads the same on every device

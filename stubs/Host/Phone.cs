@@ -152,7 +152,6 @@ namespace Host
         public static App Start()
         {
             MainThread = new MainThread();
-            SynchronizationContext.SetSynchronizationContext(MainThread);
             Device.PlatformServices = new PlatformServices(MainThread);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             CrossConnectivity.Current.IsConnected = true;
@@ -167,7 +166,7 @@ namespace Host
                 alert.SetResult(false);
             });
 
-            App = new App();
+            Run(() => App = new App());
             foreach (var element in Descendants(App)) Enable(element);
             App.DescendantAdded += (sender, e) => Enable(e.Element);
             NavigationPage.Pushed += (sender, e) =>
@@ -181,15 +180,24 @@ namespace Host
                 ((IPageController)e.Page).SendDisappearing();
                 ((IPageController)CurrentPage).SendAppearing();
             };
-            ((IPageController)NavigationPage).SendAppearing();
-            MainThread.RunUntilIdle();
+            Run(((IPageController)NavigationPage).SendAppearing);
             return App;
         }
 
         /// <summary>
-        /// Taps the toolbar item or button with this text, or goes back on "back", then runs until idle.
+        /// Runs the action on the main thread, then runs until idle.
         /// </summary>
-        public static void Input(string line)
+        public static void Run(Action action)
+        {
+            SynchronizationContext.SetSynchronizationContext(MainThread);
+            action();
+            MainThread.RunUntilIdle();
+        }
+
+        /// <summary>
+        /// Taps the toolbar item or button with this text, or goes back on "back".
+        /// </summary>
+        public static void Input(string line) => Run(() =>
         {
             var page = CurrentPage;
             if (line == "back")
@@ -200,8 +208,7 @@ namespace Host
                 ((IButtonController)button).SendClicked();
             else
                 Console.WriteLine($"nothing to tap: {line}");
-            MainThread.RunUntilIdle();
-        }
+        });
 
         public static string Screen()
         {
