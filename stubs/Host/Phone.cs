@@ -3,7 +3,6 @@
 // elements, pages appearing, alerts answered with their cancel button) and reads the current page
 // as text. It draws nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -185,7 +184,7 @@ namespace Host
         }
 
         /// <summary>
-        /// Runs the action on the main thread, then runs until idle.
+        /// Runs the action with the main-thread loop as its context, then runs until idle.
         /// </summary>
         public static void Run(Action action)
         {
