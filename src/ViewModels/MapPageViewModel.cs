@@ -71,10 +71,8 @@ namespace FluMapTracker.ViewModels
                 if (!string.IsNullOrEmpty(exception.Message))
                 {
                     await _pageDialogService.DisplayAlertAsync("CONNECTION ISSUE", "It seems like you have poor internet connections. Please try again.", "OK");
-                    // Two pops follow: one through Prism navigation and one directly on the main
-                    // page's stack, so the user ends up two levels back.
+                    // One pop, through Prism navigation, leaves the map page.
                     await NavigationService.GoBackAsync();
-                    await Application.Current.MainPage.Navigation.PopAsync();
                 }
             }
         }
@@ -132,10 +130,9 @@ namespace FluMapTracker.ViewModels
             catch (Exception exception)
             {
                 await _pageDialogService.DisplayAlertAsync("Uh oh", exception.Message, "OK");
+                return;
             }
 
-            // Also reached after a caught exception, in which case the pin uses whatever
-            // MyPosition held before, the default position on first visit.
             PinCollection.Add(new Pin
             {
                 Position = MyPosition,

@@ -4,6 +4,7 @@ using FluMapTracker.Infrastructure;
 using FluMapTracker.Services;
 using Prism.Commands;
 using Prism.Navigation;
+using Prism.Services;
 using System.Collections.ObjectModel;
 using FluMapTracker.Models;
 
@@ -12,6 +13,7 @@ namespace FluMapTracker.ViewModels
     public class TestApiViewModel : CustomViewModelBase
     {
         private readonly FluService _fluService = new FluService();
+        private readonly IPageDialogService _pageDialogService;
         
         private ObservableCollection<FluMap> _observableFluMapResults;
 
@@ -24,22 +26,30 @@ namespace FluMapTracker.ViewModels
         public DelegateCommand CheckApiCommand => new DelegateCommand(async () => { await CheckApiAsync(); });
 
         /// <summary>
-        /// Unlike the map page, failures here are not caught and propagate to the caller.
+        /// As on the map page, a failure alerts the user; the list stays as it was.
         /// </summary>
         private async Task CheckApiAsync()
         {
-            var fluMapResults = await _fluService.GetFluMapAsync();
+            try
+            {
+                var fluMapResults = await _fluService.GetFluMapAsync();
 
-            ObservableFluMapResults = new ObservableCollection<FluMap>(fluMapResults);
+                ObservableFluMapResults = new ObservableCollection<FluMap>(fluMapResults);
+            }
+            catch (Exception)
+            {
+                await _pageDialogService.DisplayAlertAsync("CONNECTION ISSUE", "It seems like you have poor internet connections. Please try again.", "OK");
+            }
         }
 
-        public TestApiViewModel(INavigationService navigationService) : base(navigationService)
+        public TestApiViewModel(INavigationService navigationService, IPageDialogService pageDialogService) : base(navigationService)
         {
+            _pageDialogService = pageDialogService;
         }
 
         /// <summary>
-        /// async void, so an exception thrown by the fetch is not observable by the navigation
-        /// caller.
+        /// async void: exceptions escaping here cannot be awaited by the caller; CheckApiAsync
+        /// catches its own.
         /// </summary>
         public override async void OnNavigatingTo(NavigationParameters parameters)
         {

@@ -57,9 +57,17 @@ namespace FluMapTracker.Views
 
             Position myPosition;
 
-            myPosition = await CrossGeolocator.Current.GetPositionAsync();
+            try
+            {
+                myPosition = await CrossGeolocator.Current.GetPositionAsync();
+            }
+            catch (Exception)
+            {
+                myPosition = null;
+            }
 
-            // A null position shows an alert and pops the page before any map is built.
+            // A failed lookup or a null position shows an alert and pops the page before any map is
+            // built.
             if (myPosition == null)
             {
                 await DisplayAlert("Uh oh", "Something went wrong, but don't worry we captured for analysis! Thanks.", "OK");

@@ -156,6 +156,7 @@ namespace Host
             CrossConnectivity.Current.IsConnected = true;
             CrossPermissions.Current.Answer = PermissionStatus.Granted;
             CrossGeolocator.Current.Fix = null;
+            CrossGeolocator.Current.Failure = null;
             Alerts.Clear();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(AlertSubscriber, Page.AlertSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(AlertSubscriber, Page.AlertSignalName, (page, alert) =>

@@ -1,5 +1,6 @@
 // Stand-in for the Plugin.Geolocator package: the device's position, which the host and the tests
-// set. Null when the device has no fix.
+// set. Null when the device has no fix; Failure, when set, is thrown instead.
+using System;
 using System.Threading.Tasks;
 using Plugin.Geolocator.Abstractions;
 
@@ -21,6 +22,8 @@ namespace Plugin.Geolocator
 
         public Position Fix { get; set; }
 
-        public Task<Position> GetPositionAsync() => Task.FromResult(Fix);
+        public Exception Failure { get; set; }
+
+        public Task<Position> GetPositionAsync() => Failure == null ? Task.FromResult(Fix) : Task.FromException<Position>(Failure);
     }
 }

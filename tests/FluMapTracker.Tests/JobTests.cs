@@ -117,10 +117,16 @@ namespace FluMapTracker.Tests
             Assert.Equal(new[] { "Uh oh" }, Phone.Alerts);
             Assert.IsType<HomePage>(Phone.CurrentPage);
 
+            CrossGeolocator.Current.Failure = new TimeoutException();
+            Phone.Input("Locate All Twitted Flu");
+            Assert.Equal(new[] { "Uh oh", "Uh oh" }, Phone.Alerts);
+            Assert.IsType<HomePage>(Phone.CurrentPage);
+
+            CrossGeolocator.Current.Failure = null;
             GiveDevicePosition();
             _server.Stop();
             Phone.Input("Locate All Twitted Flu");
-            Assert.Equal(new[] { "Uh oh", "CONNECTION ISSUE" }, Phone.Alerts);
+            Assert.Equal(new[] { "Uh oh", "Uh oh", "CONNECTION ISSUE" }, Phone.Alerts);
             Assert.IsType<HomePage>(Phone.CurrentPage);
         }
 
@@ -168,6 +174,12 @@ namespace FluMapTracker.Tests
         {
             NavigateFromCurrentPage("TestApi");
             Assert.Equal("== TestApi: \n40.7128 | -74.006\n40.72 | -73.99\n", Phone.Screen());
+
+            Phone.Input("back");
+            _server.Stop();
+            NavigateFromCurrentPage("TestApi");
+            Assert.Equal(new[] { "CONNECTION ISSUE" }, Phone.Alerts);
+            Assert.Equal("== TestApi: \n", Phone.Screen());
         }
     }
 }
