@@ -39,8 +39,8 @@ namespace FluMapTracker.Views
         private async Task CheckApiAsync()
         {
             // Results replace the collection instead of being appended.
-            var moodleMapResults = await _fluService.GetFluMapAsync();
-            ObservableFluMapResults = new ObservableCollection<FluMap>(moodleMapResults);
+            var fluMapResults = await _fluService.GetFluMapAsync();
+            ObservableFluMapResults = new ObservableCollection<FluMap>(fluMapResults);
         }
 
         protected override async void OnAppearing()
